@@ -89,7 +89,6 @@ public class Session
         SceneManager.SetActiveScene(new Scene(screen));
         var manager = new GameObject("Manager") { tag = "Manager" };
         var script = (MonoBehaviour)manager.AddComponent(managerType);
-        manager.AddComponent<AudioSource>();
         Fill(script, null);
         foreach (string name in hidden)
         {
@@ -101,6 +100,7 @@ public class Session
         }
         if (script is CreateScript create)
         {
+            manager.AddComponent<AudioSource>();
             ((TMP_Dropdown)Field(script, "typeDropdown")).onValueChanged.AddListener(create.ChangeQuestionType);
         }
         screens[screen] = script;
@@ -222,6 +222,7 @@ public class Session
                 output.WriteLine("  [" + i + "]" + Describe(holder.GetChild(i).gameObject));
             }
         }
+        if (Manager.GetComponent<AudioSource>() is AudioSource audio) output.WriteLine("audio" + Describe(audio, false));
         output.WriteLine("off: " + string.Join(", ", off));
     }
 
@@ -246,6 +247,7 @@ public class Session
             case TMP_Dropdown dropdown: return " value " + dropdown.value;
             case RawImage image: return " " + image.GetComponent<RectTransform>().sizeDelta.x + " x " + image.GetComponent<RectTransform>().sizeDelta.y;
             case Image image: return " " + image.color;
+            case AudioSource audio: return audio.Playing().Length == 0 ? " silent" : " plays " + string.Join(", ", audio.Playing().Select(c => c.name + " (" + c.length.ToString("0.##") + " s)"));
             default: return "";
         }
     }
