@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using TMPro;
+using Mirror;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -23,13 +24,30 @@ public class Session
         ["questionPrefab"] = typeof(BoardButtonScript),
         ["lineupPrefab"] = typeof(LineUpItemScript),
     };
-    /// <summary>The editor's objects that are off when its scene starts.</summary>
+    /// <summary>The game's prefab fields and the script each prefab carries.</summary>
+    static readonly Dictionary<string, Type> gamePrefabs = new Dictionary<string, Type>
+    {
+        ["boardItemPrefab"] = typeof(BoardItemScript),
+        ["headerPrefab"] = typeof(HeaderButtonScript),
+        ["questionPrefab"] = typeof(BoardButtonScript),
+        ["playerLobbyItemPrefab"] = typeof(PlayerItemScript),
+        ["playerItemPrefab"] = typeof(PlayerItemScript),
+        ["playerHostItemPrefab"] = typeof(PlayerItemScript),
+        ["lineupPrefab"] = typeof(TMP_Text),
+    };
+    /// <summary>The objects that are off when a scene starts.</summary>
     static readonly string[] editorHidden = { "boardPanel", "standardSettingsPanel", "questionEditPanel", "categorieNamePanel", "createUI" };
+    static readonly string[] gameHidden = { "nameInputFeld", "loadingScreen", "hostPanel", "playerPanel", "hostQuestionPanel", "questionPanel", "decideCorrectness", "givePointsBtn" };
+    /// <summary>Distinct colours for the scripts' Color fields.</summary>
+    static readonly Color[] palette = { new Color(0.2f, 0.4f, 1f), new Color(0.5f, 0.5f, 0.5f), new Color(0.2f, 0.8f, 0.2f), new Color(0.3f, 0.3f, 0.3f), new Color(1f, 0.8f, 0f) };
     static readonly string[] grids = { "boardHolder", "hostBoardHolder", "playerBoardHolder" };
 
     readonly TextWriter output;
     readonly Dictionary<string, MonoBehaviour> screens = new Dictionary<string, MonoBehaviour>();
     Dictionary<string, Type> prefabs;
+    string[] hidden;
+    int colours;
+    int players;
     string current;
 
     public Session(TextWriter output)
@@ -59,6 +77,9 @@ public class Session
             {
                 case "quit": return false;
                 case "editor": Open("editor", typeof(CreateScript), editorPrefabs, editorHidden); break;
+                case "host": Open("host", typeof(SpielManager), gamePrefabs, gameHidden); break;
+                case "join": Open("p" + ++players, typeof(SpielManager), gamePrefabs, gameHidden); break;
+                case "as": current = screens.ContainsKey(words[1]) ? words[1] : throw new ArgumentException("no screen " + words[1]); break;
                 case "menu": Manager.gameObject.scene.buildIndex = 0; break;
                 case "click": Click(words); break;
                 case "type": Type(line, words); break;
@@ -75,7 +96,9 @@ public class Session
         foreach (string screen in screens.Keys.ToList())
         {
             if (screens[screen].gameObject.scene.buildIndex != 0) continue;
+            if (screens[screen] is NetworkBehaviour participant) NetworkServer.Leave(participant);
             screens.Remove(screen);
+            output.WriteLine(screen + " is back in the main menu");
             if (current != screen) continue;
             current = null;
             MainMenu();
@@ -83,17 +106,15 @@ public class Session
         return true;
     }
 
-    void Open(string screen, Type managerType, Dictionary<string, Type> scenePrefabs, string[] hidden)
+    void Open(string screen, Type managerType, Dictionary<string, Type> scenePrefabs, string[] sceneHidden)
     {
         prefabs = scenePrefabs;
+        hidden = sceneHidden;
+        colours = 0;
         SceneManager.SetActiveScene(new Scene(screen));
         var manager = new GameObject("Manager") { tag = "Manager" };
         var script = (MonoBehaviour)manager.AddComponent(managerType);
         Fill(script, null);
-        foreach (string name in hidden)
-        {
-            ((GameObject)Field(script, name)).SetActive(false);
-        }
         foreach (string grid in grids)
         {
             (Field(script, grid) as Transform)?.gameObject.AddComponent<GridLayoutGroup>();
@@ -102,6 +123,11 @@ public class Session
         {
             manager.AddComponent<AudioSource>();
             ((TMP_Dropdown)Field(script, "typeDropdown")).onValueChanged.AddListener(create.ChangeQuestionType);
+        }
+        if (script is NetworkBehaviour participant)
+        {
+            participant.isServer = screen == "host";
+            NetworkServer.Join(participant);
         }
         screens[screen] = script;
         current = screen;
@@ -132,6 +158,10 @@ public class Session
                 group = ((Field(script, name) ?? Field(script, name + "Panel")) as GameObject)?.transform;
             }
             Type type = field.FieldType;
+            if (type == typeof(Color))
+            {
+                field.SetValue(script, palette[colours++ % palette.Length]);
+            }
             if (type.IsArray)
             {
                 field.SetValue(script, Array.CreateInstance(type.GetElementType(), 0));
@@ -139,6 +169,7 @@ public class Session
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) continue;
             var gameObject = new GameObject(field.Name);
             gameObject.transform.SetParent(group);
+            gameObject.SetActive(!hidden.Contains(field.Name));
             if (prefabs.TryGetValue(field.Name, out Type prefabScript))
             {
                 var component = gameObject.AddComponent(prefabScript);
@@ -205,6 +236,7 @@ public class Session
     void Show()
     {
         var off = new List<string>();
+        output.WriteLine("[" + current + "]");
         foreach (FieldInfo field in Serialized(Manager.GetType()))
         {
             object value = field.GetValue(Manager);
@@ -227,7 +259,14 @@ public class Session
     }
 
     /// <summary>An item: its own texts, inputs and colours, then those of its active children.</summary>
-    static string Describe(GameObject item)
+    /// <summary>A colour under the name of the manager's Color field that holds it, if one does.</summary>
+    string Colour(Color colour)
+    {
+        FieldInfo field = Manager.GetType().GetFields(Members).FirstOrDefault(f => f.FieldType == typeof(Color) && colour.Equals(f.GetValue(Manager)));
+        return field?.Name ?? (colour.Equals(Color.white) ? "white" : colour.Equals(Color.black) ? "black" : colour.Equals(Color.red) ? "red" : colour.ToString());
+    }
+
+    string Describe(GameObject item)
     {
         string text = string.Concat(item.GetComponents<Component>().Select(c => Describe(c, true)));
         for (int i = 0; i < item.transform.childCount; i++)
@@ -238,15 +277,15 @@ public class Session
         return text;
     }
 
-    static string Describe(object element, bool colour)
+    string Describe(object element, bool colour)
     {
         switch (element)
         {
-            case TMP_Text text: return " \"" + text.text + "\"" + (colour && !text.color.Equals(Color.white) ? " " + text.color : "");
+            case TMP_Text text: return " \"" + text.text + "\"" + (colour && !text.color.Equals(Color.white) ? " " + Colour(text.color) : "");
             case TMP_InputField input: return " [" + input.text + "]";
             case TMP_Dropdown dropdown: return " value " + dropdown.value;
             case RawImage image: return " " + image.GetComponent<RectTransform>().sizeDelta.x + " x " + image.GetComponent<RectTransform>().sizeDelta.y;
-            case Image image: return " " + image.color;
+            case Image image: return " " + Colour(image.color);
             case AudioSource audio: return audio.Playing().Length == 0 ? " silent" : " plays " + string.Join(", ", audio.Playing().Select(c => c.name + " (" + c.length.ToString("0.##") + " s)"));
             default: return "";
         }

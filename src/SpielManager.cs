@@ -92,6 +92,8 @@ public class SpielManager : NetworkBehaviour, IManager {
     }
     [ClientRpc]
     void PlayerJoinedRPC(string _name) {
+        if (!isServer && myName == null)
+            return;
         playerNames.Add(_name);
         playerPunkte.Add(0);
         GameObject playerLobby = Instantiate(playerLobbyItemPrefab, playerLobbyItemHolder);
@@ -182,6 +184,7 @@ public class SpielManager : NetworkBehaviour, IManager {
             GameObject playerPrefab = Instantiate(playerHostItemPrefab, playerHostItemHolder);
             PlayerItemScript playerItemScript = playerPrefab.GetComponent<PlayerItemScript>();
             playerItems.Add(playerItemScript);
+            playerItemScript.playerIndex = i;
             playerItemScript.nameText.text = playerNames[i];
             playerItemScript.punkteInput.text = playerPunkte[i].ToString();
         }
@@ -210,7 +213,7 @@ public class SpielManager : NetworkBehaviour, IManager {
             }
         }
         for (int i = 0; i < playerNames.Count; i++) {
-            GameObject playerPrefab = Instantiate(playerHostItemPrefab, playerHostItemHolder);
+            GameObject playerPrefab = Instantiate(playerItemPrefab, playerItemHolder);
             PlayerItemScript playerItemScript = playerPrefab.GetComponent<PlayerItemScript>();
             playerItems.Add(playerItemScript);
             playerItemScript.nameText.text = playerNames[i];
@@ -306,9 +309,7 @@ public class SpielManager : NetworkBehaviour, IManager {
             showNewLineupBtn.SetActive(false);
         }
         hostFrageTxt.text = question.question;
-        if (string.IsNullOrEmpty(question.question)) {
-            hostFrageTxt.gameObject.SetActive(false);
-        }
+        hostFrageTxt.gameObject.SetActive(!string.IsNullOrEmpty(question.question));
         if (question.mediaActive[0]) {
             showQuestionImageBtn.SetActive(true);
             questionTexture = new Texture2D(1, 1);

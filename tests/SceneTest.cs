@@ -21,6 +21,7 @@ public abstract class SceneTest : IDisposable
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         boards = Application.persistentDataPath + "/Boards";
         Engine.Reset();
+        Mirror.NetworkServer.Reset();
         session = new Session(output);
     }
 
