@@ -76,9 +76,9 @@ public class Session
             switch (words[0])
             {
                 case "quit": return false;
-                case "editor": Open("editor", typeof(CreateScript), editorPrefabs, editorHidden); break;
-                case "host": Open("host", typeof(SpielManager), gamePrefabs, gameHidden); break;
-                case "join": Open("p" + ++players, typeof(SpielManager), gamePrefabs, gameHidden); break;
+                case "editor": Open("editor", typeof(CreateScript)); break;
+                case "host": Open("host", typeof(SpielManager)); break;
+                case "join": Open("p" + ++players, typeof(SpielManager)); break;
                 case "as": current = screens.ContainsKey(words[1]) ? words[1] : throw new ArgumentException("no screen " + words[1]); break;
                 case "menu": Manager.gameObject.scene.buildIndex = 0; break;
                 case "click": Click(words); break;
@@ -106,12 +106,17 @@ public class Session
         return true;
     }
 
-    void Open(string screen, Type managerType, Dictionary<string, Type> scenePrefabs, string[] sceneHidden)
+    static Dictionary<string, Type> PrefabsOf(Type managerType)
     {
-        prefabs = scenePrefabs;
-        hidden = sceneHidden;
+        return managerType == typeof(CreateScript) ? editorPrefabs : gamePrefabs;
+    }
+
+    void Open(string screen, Type managerType)
+    {
+        prefabs = PrefabsOf(managerType);
+        hidden = managerType == typeof(CreateScript) ? editorHidden : gameHidden;
         colours = 0;
-        SceneManager.SetActiveScene(new Scene(screen));
+        SceneManager.SetActiveScene(new Scene());
         var manager = new GameObject("Manager") { tag = "Manager" };
         var script = (MonoBehaviour)manager.AddComponent(managerType);
         Fill(script, null);
@@ -192,15 +197,16 @@ public class Session
         return ((Transform)Field(Manager, holder)).GetChild(int.Parse(index)).gameObject;
     }
 
-    bool IsItem(string[] words, int length)
+    /// <summary>Whether the words go on with HOLDER INDEX and a name.</summary>
+    bool IsItem(string[] words)
     {
-        return words.Length >= length && Field(Manager, words[1]) is Transform && int.TryParse(words[2], out _);
+        return words.Length >= 4 && Field(Manager, words[1]) is Transform && int.TryParse(words[2], out _);
     }
 
     /// <summary>click METHOD [ARG], or click HOLDER INDEX METHOD.</summary>
     void Click(string[] words)
     {
-        if (words.Length == 4 && IsItem(words, 4))
+        if (IsItem(words))
         {
             MonoBehaviour script = Item(words[1], words[2]).GetComponents<MonoBehaviour>().First(c => c.GetType().GetMethod(words[3]) != null);
             script.GetType().GetMethod(words[3]).Invoke(script, null);
@@ -217,7 +223,7 @@ public class Session
     {
         object target = Manager;
         int skip = 2;
-        if (IsItem(words, 4))
+        if (IsItem(words))
         {
             target = Item(words[1], words[2]).GetComponents<MonoBehaviour>().First(c => Field(c, words[3]) != null);
             skip = 4;
@@ -241,7 +247,7 @@ public class Session
         {
             object value = field.GetValue(Manager);
             GameObject gameObject = value as GameObject ?? (value as Component)?.gameObject;
-            if (gameObject == null || prefabs.ContainsKey(field.Name)) continue;
+            if (gameObject == null || PrefabsOf(Manager.GetType()).ContainsKey(field.Name)) continue;
             if (!gameObject.activeInHierarchy)
             {
                 if (gameObject.transform.parent?.gameObject.activeInHierarchy != false) off.Add(field.Name);

@@ -12,9 +12,7 @@ namespace UnityEngine
 {
     public enum AudioType
     {
-        UNKNOWN,
-        MPEG,
-        WAV
+        MPEG
     }
 
     public class Texture : Object

@@ -14,8 +14,7 @@ namespace UnityEngine.Networking
             InProgress,
             Success,
             ConnectionError,
-            ProtocolError,
-            DataProcessingError
+            ProtocolError
         }
 
         internal byte[] data;
@@ -52,7 +51,6 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation
     {
-        public bool isDone => true;
     }
 
     public static class UnityWebRequestTexture

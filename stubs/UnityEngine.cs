@@ -136,8 +136,6 @@ namespace UnityEngine
     {
         public GameObject gameObject;
 
-        public Transform transform => gameObject.transform;
-
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
@@ -176,7 +174,6 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        public bool enabled = true;
     }
 
     public class MonoBehaviour : Behaviour
@@ -370,19 +367,13 @@ namespace UnityEngine.SceneManagement
     /// <summary>One participant's loaded scene: its objects, and the build index it was sent to.</summary>
     public class Scene
     {
-        public string name;
         public int buildIndex = 1;
         internal readonly List<GameObject> objects = new List<GameObject>();
-
-        public Scene(string name)
-        {
-            this.name = name;
-        }
     }
 
     public static class SceneManager
     {
-        static Scene active = new Scene("main menu") { buildIndex = 0 };
+        static Scene active = new Scene { buildIndex = 0 };
 
         public static Scene GetActiveScene()
         {
