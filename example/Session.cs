@@ -292,7 +292,9 @@ public class Session
             case TMP_Dropdown dropdown: return " value " + dropdown.value;
             case RawImage image: return " " + image.GetComponent<RectTransform>().sizeDelta.x + " x " + image.GetComponent<RectTransform>().sizeDelta.y;
             case Image image: return " " + Colour(image.color);
-            case AudioSource audio: return audio.Playing().Length == 0 ? " silent" : " plays " + string.Join(", ", audio.Playing().Select(c => c.name + " (" + c.length.ToString("0.##") + " s)"));
+            case AudioSource audio:
+                AudioClip[] playing = audio.Playing();
+                return playing.Length == 0 ? " silent" : " plays " + string.Join(", ", playing.Select(c => c.name + " (" + c.length.ToString("0.##") + " s)"));
             default: return "";
         }
     }

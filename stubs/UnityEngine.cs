@@ -243,7 +243,6 @@ namespace UnityEngine
             }
             time = end;
             SceneManager.SetActiveScene(used);
-            EndFrame();
         }
 
         public static void EndFrame()
