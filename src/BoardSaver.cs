@@ -82,7 +82,7 @@ public class BoardSaver : MonoBehaviour
         {
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Binder = new BoardBinder();
-            FileStream stream = new FileStream(path + "/BoardInfo.BrainLag", FileMode.Open);
+            using FileStream stream = new FileStream(path + "/BoardInfo.BrainLag", FileMode.Open);
             Board loadedBoard = formatter.Deserialize(stream) as Board;
             stream.Close();
             return loadedBoard;
@@ -102,7 +102,7 @@ public class BoardSaver : MonoBehaviour
         {
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Binder = new BoardBinder();
-            FileStream stream = new FileStream(path + "/Questions/" + _name + ".BrainLag", FileMode.Open);
+            using FileStream stream = new FileStream(path + "/Questions/" + _name + ".BrainLag", FileMode.Open);
             Question question = formatter.Deserialize(stream) as Question;
             stream.Close();
             return question;

@@ -164,8 +164,8 @@ public class CreateScript : MonoBehaviour, IManager
         // height for the header row. With 5 columns and 5 rows a cell is 300 x about 146.
         boardHolder.GetComponent<GridLayoutGroup>().cellSize = new Vector2(1650 / (collums + 0.5f), 950 / (rows + 1.5f));
         // Spacing shares out the same area between the gaps. With 5x5 this is 1650/(5.5*4*2) =
-        // 37.5 and 950/(6.5*5*2) ≈ 14.6.
-        boardHolder.GetComponent<GridLayoutGroup>().spacing = new Vector2(1650 / ((collums + 0.5f) * (collums - 1) * 2), 950 / ((rows + 1.5f) * rows * 2));
+        // 37.5 and 950/(6.5*5*2) ≈ 14.6. A single column has no gap and no spacing.
+        boardHolder.GetComponent<GridLayoutGroup>().spacing = new Vector2(collums > 1 ? 1650 / ((collums + 0.5f) * (collums - 1) * 2) : 0, 950 / ((rows + 1.5f) * rows * 2));
 
         questions = new List<List<Question>>();
 
@@ -227,8 +227,8 @@ public class CreateScript : MonoBehaviour, IManager
         boardPanel.SetActive(true);
     }
     /// <summary>
-    /// Fills the settings form with defaults: 5x5 board and multiplier 0,5. newBoard switches
-    /// SaveBoard to the create path.
+    /// Fills the settings form with defaults: 5x5 board and multiplier 0.5, written in the current
+    /// culture as SaveBoard parses it. newBoard switches SaveBoard to the create path.
     /// </summary>
     public void NewBoard()
     {
@@ -239,12 +239,14 @@ public class CreateScript : MonoBehaviour, IManager
         nameInput.text = "";
         collumsInput.text = "5";
         rowsInput.text = "5";
-        strafeMultiplierInput.text = "0,5";
+        strafeMultiplierInput.text = 0.5f.ToString();
         doubleForLastInput.text = "5";
         newBoard = true;
     }
     public void OpenStandardSettings()
     {
+        strafeMultiplierInput.text = board.strafeMultiplier.ToString();
+        doubleForLastInput.text = board.doubleForLast.ToString();
         boardPanel.SetActive(false);
         standardSettingsPanel.SetActive(true);
     }
@@ -292,7 +294,7 @@ public class CreateScript : MonoBehaviour, IManager
             int rows = board.rows;
 
             boardHolder.GetComponent<GridLayoutGroup>().cellSize = new Vector2(1650 / (collums + 0.5f), 950 / (rows + 1.5f));
-            boardHolder.GetComponent<GridLayoutGroup>().spacing = new Vector2(1650 / ((collums + 0.5f) * (collums - 1) * 2), 950 / ((rows + 1.5f) * rows * 2));
+            boardHolder.GetComponent<GridLayoutGroup>().spacing = new Vector2(collums > 1 ? 1650 / ((collums + 0.5f) * (collums - 1) * 2) : 0, 950 / ((rows + 1.5f) * rows * 2));
 
             questions = new List<List<Question>>();
             questions = new List<List<Question>>();

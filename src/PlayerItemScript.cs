@@ -17,8 +17,10 @@ public class PlayerItemScript : MonoBehaviour
 
     public void InputChanged()
     {
-        // The field text is parsed as a whole number on every change.
-        GameObject.FindGameObjectWithTag("Manager").GetComponent<SpielManager>().PunkteChanged(playerIndex, int.Parse(punkteInput.text));
+        // The field text is parsed as a whole number on every change; an empty field or a lone
+        // minus sign while typing passes nothing on.
+        if (int.TryParse(punkteInput.text, out int punkte))
+            GameObject.FindGameObjectWithTag("Manager").GetComponent<SpielManager>().PunkteChanged(playerIndex, punkte);
     }
     public void LockBuzzer()
     {

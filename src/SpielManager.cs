@@ -161,7 +161,7 @@ public class SpielManager : NetworkBehaviour, IManager {
         int col = board.categorieNames.Length;
         int row = board.rows;
         hostBoardHolder.GetComponent<GridLayoutGroup>().cellSize = new Vector2(1300 / (col + 0.5f), 700 / (row + 1.5f));
-        hostBoardHolder.GetComponent<GridLayoutGroup>().spacing = new Vector2(1300 / ((col + 0.5f) * (col - 1) * 2), 700 / ((row + 1.5f) * row * 2));
+        hostBoardHolder.GetComponent<GridLayoutGroup>().spacing = new Vector2(col > 1 ? 1300 / ((col + 0.5f) * (col - 1) * 2) : 0, 700 / ((row + 1.5f) * row * 2));
         boardButtonScripts = new List<List<BoardButtonScript>>();
         for (int i = 0; i < col; i++) {
             boardButtonScripts.Add(new List<BoardButtonScript>());
@@ -194,7 +194,7 @@ public class SpielManager : NetworkBehaviour, IManager {
         int col = board.categorieNames.Length;
         int row = board.rows;
         playerBoardHolder.GetComponent<GridLayoutGroup>().cellSize = new Vector2(1500 / (col + 0.5f), 750 / (row + 1.5f));
-        playerBoardHolder.GetComponent<GridLayoutGroup>().spacing = new Vector2(1500 / ((col + 0.5f) * (col - 1) * 2), 750 / ((row + 1.5f) * row * 2));
+        playerBoardHolder.GetComponent<GridLayoutGroup>().spacing = new Vector2(col > 1 ? 1500 / ((col + 0.5f) * (col - 1) * 2) : 0, 750 / ((row + 1.5f) * row * 2));
         boardButtonScripts = new List<List<BoardButtonScript>>();
         for (int i = 0; i < col; i++) {
             boardButtonScripts.Add(new List<BoardButtonScript>());

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class EditorTests : SceneTest
@@ -60,6 +61,11 @@ public class EditorTests : SceneTest
         Assert.Equal("Empty Category", Item<HeaderButtonScript>("boardHolder", 0).nameText.text);
         Assert.Equal(new[] { "200", "300", "400", "500", "600" }, Enumerable.Range(1, 5).Select(i => Item<BoardButtonScript>("boardHolder", i).wertTxt.text));
         Assert.Equal(red, Item<BoardButtonScript>("boardHolder", 29).background.color);
+
+        // Under a culture with a decimal point the default is still a half.
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("en-US");
+        Run("click BackToMenue", "click NewBoard", "type nameInput Point", "click SaveBoard");
+        Assert.Equal(0.5f, BoardSaver.LoadBoard(boards + "/Point").strafeMultiplier);
     }
 
     [Fact]
@@ -91,10 +97,12 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
-    public void E4_SettingsOfAnOpenBoardAreSaved()
+    public void E4_SettingsOfAnOpenBoardAreShownAndSaved()
     {
         Run("editor");
         Create("Quiz", 1, 1);
+        // One column has no gap between columns.
+        Assert.Equal(0, Field<Transform>("boardHolder").GetComponent<GridLayoutGroup>().spacing.x);
         Run("click OpenStandardSettings", "type strafeMultiplierInput 0,25", "type doubleForLastInput 3", "click SaveBoard");
 
         Board board = BoardSaver.LoadBoard(boards + "/Quiz");
@@ -102,6 +110,14 @@ public class EditorTests : SceneTest
         Assert.Equal(3, board.doubleForLast);
         Assert.True(Field<GameObject>("boardPanel").activeSelf);
         Assert.False(Field<GameObject>("standardSettingsPanel").activeSelf);
+
+        // A board opened from the list in a new scene shows its own settings and keeps them.
+        Run("click BackToMain", "editor", "click boardItemHolder 0 Edit");
+        Assert.Equal(0, Field<Transform>("boardHolder").GetComponent<GridLayoutGroup>().spacing.x);
+        Run("click OpenStandardSettings");
+        Assert.Equal(new[] { "0,25", "3" }, new[] { "strafeMultiplierInput", "doubleForLastInput" }.Select(f => Field<TMP_InputField>(f).text));
+        Run("click SaveBoard");
+        Assert.Equal(0.25f, BoardSaver.LoadBoard(boards + "/Quiz").strafeMultiplier);
     }
 
     [Fact]

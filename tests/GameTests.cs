@@ -224,6 +224,9 @@ public class GameTests : SceneTest
         Run("type playerHostItemHolder 1 punkteInput 750", "click playerHostItemHolder 1 InputChanged");
         Assert.Equal(new[] { 0, 750 }, Punkte("p1"));
         Assert.Equal("750", Item<PlayerItemScript>("playerItemHolder", 1).punkte.text);
+        // A lone minus sign while typing changes nothing.
+        Run("as host", "type playerHostItemHolder 1 punkteInput -", "click playerHostItemHolder 1 InputChanged");
+        Assert.Equal(new[] { 0, 750 }, Punkte("p1"));
     }
 
     [Fact]
