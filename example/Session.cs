@@ -264,7 +264,6 @@ public class Session
         output.WriteLine("off: " + string.Join(", ", off));
     }
 
-    /// <summary>An item: its own texts, inputs and colours, then those of its active children.</summary>
     /// <summary>A colour under the name of the manager's Color field that holds it, if one does.</summary>
     string Colour(Color colour)
     {
@@ -272,6 +271,7 @@ public class Session
         return field?.Name ?? (colour.Equals(Color.white) ? "white" : colour.Equals(Color.black) ? "black" : colour.Equals(Color.red) ? "red" : colour.ToString());
     }
 
+    /// <summary>An item: its own texts, inputs and colours, then those of its active children.</summary>
     string Describe(GameObject item)
     {
         string text = string.Concat(item.GetComponents<Component>().Select(c => Describe(c, true)));

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -63,7 +64,7 @@ public class EditorTests : SceneTest
         Assert.Equal(red, Item<BoardButtonScript>("boardHolder", 29).background.color);
 
         // Under a culture with a decimal point the default is still a half.
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("en-US");
+        CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("en-US");
         Run("click BackToMenue", "click NewBoard", "type nameInput Point", "click SaveBoard");
         Assert.Equal(0.5f, BoardSaver.LoadBoard(boards + "/Point").strafeMultiplier);
     }
