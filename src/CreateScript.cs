@@ -297,7 +297,6 @@ public class CreateScript : MonoBehaviour, IManager
             boardHolder.GetComponent<GridLayoutGroup>().spacing = new Vector2(collums > 1 ? 1650 / ((collums + 0.5f) * (collums - 1) * 2) : 0, 950 / ((rows + 1.5f) * rows * 2));
 
             questions = new List<List<Question>>();
-            questions = new List<List<Question>>();
 
             for (int i = 0; i < headerButtonScripts.Count; i++)
             {
