@@ -106,8 +106,8 @@ public class CreateScript : MonoBehaviour, IManager
     /// </summary>
     private void LoadDirectories()
     {
-        string[] info = Directory.GetDirectories(Application.persistentDataPath + "/Boards");
-        foreach (string directory in info)
+        string[] directories = Directory.GetDirectories(Application.persistentDataPath + "/Boards");
+        foreach (string directory in directories)
         {
             Board tmpBoard = BoardSaver.LoadBoard(directory);
             if (tmpBoard != null)

@@ -181,8 +181,8 @@ public class SpielManager : NetworkBehaviour, IManager {
             }
         }
         for (int i = 0; i < playerNames.Count; i++) {
-            GameObject playerPrefab = Instantiate(playerHostItemPrefab, playerHostItemHolder);
-            PlayerItemScript playerItemScript = playerPrefab.GetComponent<PlayerItemScript>();
+            GameObject playerItem = Instantiate(playerHostItemPrefab, playerHostItemHolder);
+            PlayerItemScript playerItemScript = playerItem.GetComponent<PlayerItemScript>();
             playerItems.Add(playerItemScript);
             playerItemScript.playerIndex = i;
             playerItemScript.nameText.text = playerNames[i];
@@ -213,8 +213,8 @@ public class SpielManager : NetworkBehaviour, IManager {
             }
         }
         for (int i = 0; i < playerNames.Count; i++) {
-            GameObject playerPrefab = Instantiate(playerItemPrefab, playerItemHolder);
-            PlayerItemScript playerItemScript = playerPrefab.GetComponent<PlayerItemScript>();
+            GameObject playerItem = Instantiate(playerItemPrefab, playerItemHolder);
+            PlayerItemScript playerItemScript = playerItem.GetComponent<PlayerItemScript>();
             playerItems.Add(playerItemScript);
             playerItemScript.nameText.text = playerNames[i];
             playerItemScript.punkte.text = playerPunkte[i].ToString();
