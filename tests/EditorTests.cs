@@ -30,7 +30,7 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
-    public void E1_ListShowsFinishedGreenUnfinishedRedAndSkipsFoldersWithoutBoard()
+    public void ListShowsFinishedGreenUnfinishedRedAndSkipsFoldersWithoutBoard()
     {
         Run("editor");
         Create("Fertig", 1, 1);
@@ -46,7 +46,7 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
-    public void E2_NewBoardSavesBlankQuestionsAndShowsTheGrid()
+    public void NewBoardSavesBlankQuestionsAndShowsTheGrid()
     {
         Run("editor", "click NewBoard");
         Assert.Equal(new[] { "5", "5", "0,5", "5" }, new[] { "collumsInput", "rowsInput", "strafeMultiplierInput", "doubleForLastInput" }.Select(f => Field<TMP_InputField>(f).text));
@@ -70,7 +70,7 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
-    public void E2_AnExistingNameOrNoCollumsCreatesNothing()
+    public void AnExistingNameOrNoCollumsCreatesNothing()
     {
         Run("editor");
         Create("Quiz", 2, 2);
@@ -83,7 +83,7 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
-    public void E3_OpeningABoardShowsItsNamesValuesAndReadyColours()
+    public void OpeningABoardShowsItsNamesValuesAndReadyColours()
     {
         Run("editor");
         Create("Quiz", 2, 2);
@@ -98,7 +98,7 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
-    public void E4_SettingsOfAnOpenBoardAreShownAndSaved()
+    public void SettingsOfAnOpenBoardAreShownAndSaved()
     {
         Run("editor");
         Create("Quiz", 1, 1);
@@ -122,7 +122,7 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
-    public void E5_RenamingACategoryIsSaved()
+    public void RenamingACategoryIsSaved()
     {
         Run("editor");
         Create("Quiz", 2, 1);
@@ -135,7 +135,7 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
-    public void E6_AListQuestionKeepsItsRowsInOrder()
+    public void AListQuestionKeepsItsRowsInOrder()
     {
         Run("editor");
         Create("Quiz", 1, 2);
@@ -158,7 +158,7 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
-    public void E6_AQuestionIsReadyWithAValueAnAnswerAndSomethingToAskAndTheBoardFinishesWithTheLast()
+    public void AQuestionIsReadyWithAValueAnAnswerAndSomethingToAskAndTheBoardFinishesWithTheLast()
     {
         Run("editor");
         Create("Quiz", 1, 2);
@@ -176,7 +176,7 @@ public class EditorTests : SceneTest
     }
 
     [Fact]
-    public void E9_BackToTheListAndBackToTheMainMenu()
+    public void BackToTheListAndBackToTheMainMenu()
     {
         Run("editor");
         Create("Quiz", 1, 1);

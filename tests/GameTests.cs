@@ -72,7 +72,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G1_TheHostPicksAFinishedBoardAndThePlayersSeeItsName()
+    public void TheHostPicksAFinishedBoardAndThePlayersSeeItsName()
     {
         Run("host");
         Assert.Equal(1, Field<Transform>("boardItemHolder").childCount);
@@ -85,7 +85,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G2_EveryLobbyListsEachNameOnceAndALateJoinerIsSentBack()
+    public void EveryLobbyListsEachNameOnceAndALateJoinerIsSentBack()
     {
         Run("host", "join", "join", "type nameInput Bob", "click SubmitName", "as p1", "type nameInput Anna", "click SubmitName");
         foreach (string screen in everyone)
@@ -102,7 +102,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G3_StartGameBuildsTheBoardForEveryoneAndEndsTheLoadingScreen()
+    public void StartGameBuildsTheBoardForEveryoneAndEndsTheLoadingScreen()
     {
         Started();
         Assert.Equal(6, Field<Transform>("hostBoardHolder").childCount);
@@ -117,7 +117,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G4_TheHostOpensAQuestionAndShowsItToThePlayers()
+    public void TheHostOpensAQuestionAndShowsItToThePlayers()
     {
         Started();
         Run("as host", "click hostBoardHolder 2 OnClick");
@@ -138,7 +138,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G5_RevealsReachThePlayers()
+    public void RevealsReachThePlayers()
     {
         Started();
         Open(1);
@@ -164,7 +164,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G6_IncorrectLocksAndTakesValueTimesMultiplierCorrectAddsTheValueAndShowsTheAnswer()
+    public void IncorrectLocksAndTakesValueTimesMultiplierCorrectAddsTheValueAndShowsTheAnswer()
     {
         Started();
         Open(1);
@@ -188,7 +188,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G6_KeinAbzugFreesTheBuzzerAndTheHostLocksOnePlayer()
+    public void KeinAbzugFreesTheBuzzerAndTheHostLocksOnePlayer()
     {
         Started();
         Open(1);
@@ -203,7 +203,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G7_ATypedAnswerHasNoBuzzerAndTheHostGivesPointsAfterEndQuestion()
+    public void ATypedAnswerHasNoBuzzerAndTheHostGivesPointsAfterEndQuestion()
     {
         Started();
         Open(4);
@@ -218,7 +218,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G8_TheHostEditsAScoreByHand()
+    public void TheHostEditsAScoreByHand()
     {
         Started();
         Run("type playerHostItemHolder 1 punkteInput 750", "click playerHostItemHolder 1 InputChanged");
@@ -230,7 +230,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G9_CloseQuestionGreysTheCellOutForEveryone()
+    public void CloseQuestionGreysTheCellOutForEveryone()
     {
         Started();
         Open(4);

@@ -36,7 +36,7 @@ public class MediaTests : SceneTest
     }
 
     [Fact]
-    public void E7_AQuestionImageIsShownFittedSavedAsPngAndShownAgain()
+    public void AQuestionImageIsShownFittedSavedAsPngAndShownAgain()
     {
         string picture = Application.persistentDataPath + "/breit.png";
         File.WriteAllBytes(picture, new Texture2D(800, 400).EncodeToPNG());
@@ -53,7 +53,7 @@ public class MediaTests : SceneTest
     }
 
     [Fact]
-    public void E8_AnMp3IsPlayedSavedAsWavAndPlaysAgainWithTheSameLength()
+    public void AnMp3IsPlayedSavedAsWavAndPlaysAgainWithTheSameLength()
     {
         OpenQuestion();
         Choose("SelectAudio true", "file://" + Path.Combine(AppContext.BaseDirectory, "data/ton.mp3"));
